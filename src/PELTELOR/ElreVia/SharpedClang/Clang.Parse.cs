@@ -117,15 +117,77 @@ namespace PELTELOR.ElreVia.SharpedClang
                 case CXTypeKind.CXType_Typedef:
                     CXType underlyingType = LibClang.clang_getTypedefDeclUnderlyingType(LibClang.clang_getTypeDeclaration(type));
                     typeInfo = CreateTypeInfo(underlyingType, recType);
+                    /* A record that is being built is shared, so it keeps its own name. */
+                    if (_typeRecursionLock.ContainsValue(typeInfo))
+                    {
+                        break;
+                    }
                     typeInfo.OriginalTypeName = typeInfo.TypeName;
                     typeInfo.TypeName = GetTypeSpelling(type);
                     typeInfo.UseTypedefName = true;
+                    break;
+                case CXTypeKind.CXType_ConstantArray:
+                case CXTypeKind.CXType_IncompleteArray:
+                case CXTypeKind.CXType_VariableArray:
+                    typeInfo.IsArray = true;
+                    /* Only a constant array has a size; the others keep 0. */
+                    if (kind == CXTypeKind.CXType_ConstantArray)
+                    {
+                        typeInfo.ArraySize = LibClang.clang_getArraySize(type);
+                    }
+                    typeInfo.TypeInfo = CreateTypeInfo(LibClang.clang_getArrayElementType(type), recType);
+                    break;
+                case CXTypeKind.CXType_Record:
+                case CXTypeKind.CXType_Enum:
+                    typeInfo = CreateRecordOrEnumTypeInfo(type, recType);
                     break;
                 default:
                     typeInfo.IsScalar = true;
                     typeInfo.TypeName = GetTypeSpelling(type);
                     break;
             }
+            return typeInfo;
+        }
+
+        /// <summary>
+        /// Fills a record's members or an enum's constants from its declaration. A record that is
+        /// being built stands in _typeRecursionLock, so a reference back to it gets the same object.
+        /// </summary>
+        private unsafe CTypeInfo CreateRecordOrEnumTypeInfo(CXType type, CTypeInfo recType)
+        {
+            string typeName = StripTypeQualifier(GetTypeSpelling(type));
+            CTypeInfo typeInfo;
+            if (_typeRecursionLock.TryGetValue(typeName, out typeInfo))
+            {
+                return typeInfo;
+            }
+            typeInfo = new CTypeInfo();
+            typeInfo.TypeName = typeName;
+            CXCursor declaration = LibClang.clang_getTypeDeclaration(type);
+            CXCursorKind declarationKind = LibClang.clang_getCursorKind(declaration);
+            typeInfo.IsStruct = (declarationKind == CXCursorKind.CXCursor_StructDecl);
+            typeInfo.IsUnion = (declarationKind == CXCursorKind.CXCursor_UnionDecl);
+            typeInfo.IsEnum = (typeInfo.IsRecord == false);
+            typeInfo.IsAnon = (LibClang.clang_Cursor_isAnonymous(declaration) != 0);
+            if (typeInfo.IsAnon)
+            {
+                /* Named after its place among the owning record's fields, e.g. "anon_0". */
+                typeInfo.TypeName = string.Format(_anonRecordNameFmt, _anonRecordNameExt,
+                                                  (recType == null) ? 0 : recType.RecordMembers.Count);
+            }
+
+            GCHandle h = GCHandle.Alloc(typeInfo);
+            if (typeInfo.IsRecord)
+            {
+                _typeRecursionLock.Add(typeName, typeInfo);
+                LibClang.clang_visitChildren(declaration, recordVisitor, (void*)GCHandle.ToIntPtr(h));
+                _typeRecursionLock.Remove(typeName);
+            }
+            else
+            {
+                LibClang.clang_visitChildren(declaration, enumVisitor, (void*)GCHandle.ToIntPtr(h));
+            }
+            h.Free();
             return typeInfo;
         }
     }

@@ -102,5 +102,14 @@ namespace PELTELOR.ElreVia.SharpedClang
 
         [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
         internal static extern CXType clang_getTypedefDeclUnderlyingType(CXCursor cursor);
+
+        [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern CXType clang_getArrayElementType(CXType type);
+
+        [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern long clang_getArraySize(CXType type);
+
+        [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern uint clang_Cursor_isAnonymous(CXCursor cursor);
     }
 }
