@@ -40,7 +40,9 @@ namespace PELTELOR.ElreVia.SharpedClang
                 IntPtr diagnostic = LibClang.clang_getDiagnostic(unit, i);
                 uint line, column;
                 string file = GetFileLocation(LibClang.clang_getDiagnosticLocation(diagnostic), out line, out column);
-                string message = new string(LibClang.clang_getCString(LibClang.clang_getDiagnosticSpelling(diagnostic)));
+                CXString spelling = LibClang.clang_getDiagnosticSpelling(diagnostic);
+                string message = new string(LibClang.clang_getCString(spelling));
+                LibClang.clang_disposeString(spelling);
                 diagnostics.Add(new CDiagnostic(message, file, line, column, LibClang.clang_getDiagnosticSeverity(diagnostic)));
                 LibClang.clang_disposeDiagnostic(diagnostic);
             }
@@ -64,8 +66,12 @@ namespace PELTELOR.ElreVia.SharpedClang
                 if ((file != null) && file.StartsWith(_fileBasePath + Path.DirectorySeparatorChar))
                 {
                     CFunctionDeclaration function = new CFunctionDeclaration();
-                    function.Function = new string(LibClang.clang_getCString(LibClang.clang_getCursorSpelling(cursor)));
-                    function.DisplayName = new string(LibClang.clang_getCString(LibClang.clang_getCursorDisplayName(cursor)));
+                    CXString spelling = LibClang.clang_getCursorSpelling(cursor);
+                    function.Function = new string(LibClang.clang_getCString(spelling));
+                    LibClang.clang_disposeString(spelling);
+                    CXString displayName = LibClang.clang_getCursorDisplayName(cursor);
+                    function.DisplayName = new string(LibClang.clang_getCString(displayName));
+                    LibClang.clang_disposeString(displayName);
                     function.ContainingFile = file;
                     function.ReturnType = CreateTypeInfo(LibClang.clang_getCursorResultType(cursor), null /* recType */);
 
@@ -94,7 +100,10 @@ namespace PELTELOR.ElreVia.SharpedClang
             {
                 return null;
             }
-            return Path.GetFullPath(new string(LibClang.clang_getCString(LibClang.clang_getFileName(file))));
+            CXString fileName = LibClang.clang_getFileName(file);
+            string path = new string(LibClang.clang_getCString(fileName));
+            LibClang.clang_disposeString(fileName);
+            return Path.GetFullPath(path);
         }
 
         private unsafe CTypeInfo CreateTypeInfo(CXType type, CTypeInfo recType)

@@ -227,6 +227,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 List<CVariableDeclaration> _params = (List<CVariableDeclaration>)h.Target;
                 CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
                 funcParam.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
+                LibClang.clang_disposeString(cursorTypeSpelling);
                 funcParam.TypeInfo = CreateTypeInfo(cursorType, null /* recType */);
 
                 _params.Add(funcParam);
@@ -255,6 +256,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 CTypeInfo recTypeInfo = (CTypeInfo)h.Target;
                 CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
                 recMember.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
+                LibClang.clang_disposeString(cursorTypeSpelling);
 
                 CXType cursorType = LibClang.clang_getCursorType(cursor);
                 // The owning record is passed in so the field's type can refer back to its parent.
@@ -277,6 +279,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 CTypeInfo enumTypeInfo = (CTypeInfo)h.Target;
                 CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
                 enumMember.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
+                LibClang.clang_disposeString(cursorTypeSpelling);
                 // Both the signed and the unsigned value are stored, so consumers pick the one
                 // that matches the enum's underlying type.
                 enumMember.SignedConstant = LibClang.clang_getEnumConstantDeclValue(cursor);
@@ -294,7 +297,9 @@ namespace PELTELOR.ElreVia.SharpedClang
         private unsafe string GetTypeSpelling(CXType type)
         {
             // Only one leading qualifier is removed; "const volatile int" becomes "volatile int".
-            string typeSpelling = new string(LibClang.clang_getCString(LibClang.clang_getTypeSpelling(type)));
+            CXString spelling = LibClang.clang_getTypeSpelling(type);
+            string typeSpelling = new string(LibClang.clang_getCString(spelling));
+            LibClang.clang_disposeString(spelling);
             /* Remove volatile or const qualifier. */
             if (typeSpelling.StartsWith("volatile ") ||
                 typeSpelling.StartsWith("const "))
@@ -312,7 +317,10 @@ namespace PELTELOR.ElreVia.SharpedClang
 
         private unsafe string GetTypeKindSpelling(CXTypeKind typeKind)
         {
-            return new string(LibClang.clang_getCString(LibClang.clang_getTypeKindSpelling(typeKind)));
+            CXString spelling = LibClang.clang_getTypeKindSpelling(typeKind);
+            string typeKindSpelling = new string(LibClang.clang_getCString(spelling));
+            LibClang.clang_disposeString(spelling);
+            return typeKindSpelling;
         }
 
         /// <summary>

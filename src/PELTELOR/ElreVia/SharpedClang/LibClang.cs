@@ -28,6 +28,9 @@ namespace PELTELOR.ElreVia.SharpedClang
         internal static extern sbyte* clang_getCString(CXString str);
 
         [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
+        internal static extern void clang_disposeString(CXString str);
+
+        [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
         internal static extern long clang_getEnumConstantDeclValue(CXCursor cursor);
 
         [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
