@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.SharpedClang;
 
 namespace PELTELOR.ElreVia.SharpedClang
 {
@@ -182,12 +181,6 @@ namespace PELTELOR.ElreVia.SharpedClang
         /// </summary>
         public Clang()
         {
-            _functions = null;
-            _fileBasePath = null;
-            _typeRecursionLock = null;
-            _anonRecordNameExt = null;
-            _anonRecordNameFmt = null;
-
             _functions = new List<CFunctionDeclaration>();
             _fileBasePath = null;
             _anonRecordNameExt = "anon";
