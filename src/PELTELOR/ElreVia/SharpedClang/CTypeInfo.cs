@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.SharpedClang
         {
             get
             {
-                return (_isStruct || _isUnion) ? true : false;
+                return (_isStruct || _isUnion);
             }
         }
 

@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.SharpedClang
         {
             get
             {
-                return ((_severity == CXDiagnosticSeverity.CXDiagnostic_Warning) ? true : false);
+                return (_severity == CXDiagnosticSeverity.CXDiagnostic_Warning);
             }
         }
 
@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.SharpedClang
             get
             {
                 return ((_severity == CXDiagnosticSeverity.CXDiagnostic_Error) ||
-                        (_severity == CXDiagnosticSeverity.CXDiagnostic_Fatal)) ? true : false;
+                        (_severity == CXDiagnosticSeverity.CXDiagnostic_Fatal));
             }
         }
 
@@ -127,7 +127,7 @@ namespace PELTELOR.ElreVia.SharpedClang
         {
             get
             {
-                return ((_retType == null) || (_retType.IsVoid == false)) ? false : true;
+                return (_retType != null) && _retType.IsVoid;
             }
         }
 
