@@ -217,13 +217,13 @@ namespace PELTELOR.ElreVia.SharpedClang
                 // client_data must be a GCHandle to a List<CVariableDeclaration>, or the cast
                 // below throws.
                 System.Runtime.InteropServices.GCHandle h = System.Runtime.InteropServices.GCHandle.FromIntPtr(ptr);
-                List<CVariableDeclaration> _params = (List<CVariableDeclaration>)h.Target;
-                CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
-                funcParam.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
-                LibClang.clang_disposeString(cursorTypeSpelling);
+                List<CVariableDeclaration> parameters = (List<CVariableDeclaration>)h.Target;
+                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
+                funcParam.Name = new string(LibClang.clang_getCString(cursorSpelling));
+                LibClang.clang_disposeString(cursorSpelling);
                 funcParam.TypeInfo = CreateTypeInfo(cursorType, null /* recType */);
 
-                _params.Add(funcParam);
+                parameters.Add(funcParam);
 
                 /* Continue visiting siblings. */
                 return CXChildVisitResult.CXChildVisit_Continue;
@@ -247,9 +247,9 @@ namespace PELTELOR.ElreVia.SharpedClang
                 // client_data must be a GCHandle to the CTypeInfo of the record that owns these
                 // fields.
                 CTypeInfo recTypeInfo = (CTypeInfo)h.Target;
-                CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
-                recMember.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
-                LibClang.clang_disposeString(cursorTypeSpelling);
+                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
+                recMember.Name = new string(LibClang.clang_getCString(cursorSpelling));
+                LibClang.clang_disposeString(cursorSpelling);
 
                 CXType cursorType = LibClang.clang_getCursorType(cursor);
                 // The owning record is passed in so the field's type can refer back to its parent.
@@ -270,9 +270,9 @@ namespace PELTELOR.ElreVia.SharpedClang
                 IntPtr ptr = new IntPtr(client_data);
                 System.Runtime.InteropServices.GCHandle h = System.Runtime.InteropServices.GCHandle.FromIntPtr(ptr);
                 CTypeInfo enumTypeInfo = (CTypeInfo)h.Target;
-                CXString cursorTypeSpelling = LibClang.clang_getCursorSpelling(cursor);
-                enumMember.Name = new string(LibClang.clang_getCString(cursorTypeSpelling));
-                LibClang.clang_disposeString(cursorTypeSpelling);
+                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
+                enumMember.Name = new string(LibClang.clang_getCString(cursorSpelling));
+                LibClang.clang_disposeString(cursorSpelling);
                 // Both the signed and the unsigned value are stored, so consumers pick the one
                 // that matches the enum's underlying type.
                 enumMember.SignedConstant = LibClang.clang_getEnumConstantDeclValue(cursor);
