@@ -40,9 +40,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 IntPtr diagnostic = LibClang.clang_getDiagnostic(unit, i);
                 uint line, column;
                 string file = GetFileLocation(LibClang.clang_getDiagnosticLocation(diagnostic), out line, out column);
-                CXString spelling = LibClang.clang_getDiagnosticSpelling(diagnostic);
-                string message = new string(LibClang.clang_getCString(spelling));
-                LibClang.clang_disposeString(spelling);
+                string message = GetString(LibClang.clang_getDiagnosticSpelling(diagnostic));
                 diagnostics.Add(new CDiagnostic(message, file, line, column, LibClang.clang_getDiagnosticSeverity(diagnostic)));
                 LibClang.clang_disposeDiagnostic(diagnostic);
             }
@@ -66,12 +64,8 @@ namespace PELTELOR.ElreVia.SharpedClang
                 if ((file != null) && file.StartsWith(_fileBasePath + Path.DirectorySeparatorChar))
                 {
                     CFunctionDeclaration function = new CFunctionDeclaration();
-                    CXString spelling = LibClang.clang_getCursorSpelling(cursor);
-                    function.Function = new string(LibClang.clang_getCString(spelling));
-                    LibClang.clang_disposeString(spelling);
-                    CXString displayName = LibClang.clang_getCursorDisplayName(cursor);
-                    function.DisplayName = new string(LibClang.clang_getCString(displayName));
-                    LibClang.clang_disposeString(displayName);
+                    function.Function = GetString(LibClang.clang_getCursorSpelling(cursor));
+                    function.DisplayName = GetString(LibClang.clang_getCursorDisplayName(cursor));
                     function.ContainingFile = file;
                     function.ReturnType = CreateTypeInfo(LibClang.clang_getCursorResultType(cursor), null /* recType */);
 
@@ -100,10 +94,7 @@ namespace PELTELOR.ElreVia.SharpedClang
             {
                 return null;
             }
-            CXString fileName = LibClang.clang_getFileName(file);
-            string path = new string(LibClang.clang_getCString(fileName));
-            LibClang.clang_disposeString(fileName);
-            return Path.GetFullPath(path);
+            return Path.GetFullPath(GetString(LibClang.clang_getFileName(file)));
         }
 
         private unsafe CTypeInfo CreateTypeInfo(CXType type, CTypeInfo recType)

@@ -218,9 +218,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 // below throws.
                 System.Runtime.InteropServices.GCHandle h = System.Runtime.InteropServices.GCHandle.FromIntPtr(ptr);
                 List<CVariableDeclaration> parameters = (List<CVariableDeclaration>)h.Target;
-                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
-                funcParam.Name = new string(LibClang.clang_getCString(cursorSpelling));
-                LibClang.clang_disposeString(cursorSpelling);
+                funcParam.Name = GetString(LibClang.clang_getCursorSpelling(cursor));
                 funcParam.TypeInfo = CreateTypeInfo(cursorType, null /* recType */);
 
                 parameters.Add(funcParam);
@@ -247,9 +245,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 // client_data must be a GCHandle to the CTypeInfo of the record that owns these
                 // fields.
                 CTypeInfo recTypeInfo = (CTypeInfo)h.Target;
-                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
-                recMember.Name = new string(LibClang.clang_getCString(cursorSpelling));
-                LibClang.clang_disposeString(cursorSpelling);
+                recMember.Name = GetString(LibClang.clang_getCursorSpelling(cursor));
 
                 CXType cursorType = LibClang.clang_getCursorType(cursor);
                 // The owning record is passed in so the field's type can refer back to its parent.
@@ -270,9 +266,7 @@ namespace PELTELOR.ElreVia.SharpedClang
                 IntPtr ptr = new IntPtr(client_data);
                 System.Runtime.InteropServices.GCHandle h = System.Runtime.InteropServices.GCHandle.FromIntPtr(ptr);
                 CTypeInfo enumTypeInfo = (CTypeInfo)h.Target;
-                CXString cursorSpelling = LibClang.clang_getCursorSpelling(cursor);
-                enumMember.Name = new string(LibClang.clang_getCString(cursorSpelling));
-                LibClang.clang_disposeString(cursorSpelling);
+                enumMember.Name = GetString(LibClang.clang_getCursorSpelling(cursor));
                 // Both the signed and the unsigned value are stored, so consumers pick the one
                 // that matches the enum's underlying type.
                 enumMember.SignedConstant = LibClang.clang_getEnumConstantDeclValue(cursor);
@@ -290,9 +284,7 @@ namespace PELTELOR.ElreVia.SharpedClang
         private unsafe string GetTypeSpelling(CXType type)
         {
             // Only one leading qualifier is removed; "const volatile int" becomes "volatile int".
-            CXString spelling = LibClang.clang_getTypeSpelling(type);
-            string typeSpelling = new string(LibClang.clang_getCString(spelling));
-            LibClang.clang_disposeString(spelling);
+            string typeSpelling = GetString(LibClang.clang_getTypeSpelling(type));
             /* Remove volatile or const qualifier. */
             if (typeSpelling.StartsWith("volatile ") ||
                 typeSpelling.StartsWith("const "))
@@ -310,10 +302,17 @@ namespace PELTELOR.ElreVia.SharpedClang
 
         private unsafe string GetTypeKindSpelling(CXTypeKind typeKind)
         {
-            CXString spelling = LibClang.clang_getTypeKindSpelling(typeKind);
-            string typeKindSpelling = new string(LibClang.clang_getCString(spelling));
-            LibClang.clang_disposeString(spelling);
-            return typeKindSpelling;
+            return GetString(LibClang.clang_getTypeKindSpelling(typeKind));
+        }
+
+        /// <summary>
+        /// Copies a CXString that libclang handed over into a managed string and disposes it.
+        /// </summary>
+        private unsafe string GetString(CXString str)
+        {
+            string text = new string(LibClang.clang_getCString(str));
+            LibClang.clang_disposeString(str);
+            return text;
         }
 
         /// <summary>
